@@ -1,0 +1,92 @@
+using java.util;
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+
+namespace XPEManaged
+{
+	/// <summary>
+	/// Managed entry point the native side calls; each wrapper forwards to XPEJavaLayer and then
+	/// checks the Java side for a pending exception.
+	/// </summary>
+	public class XPEManagedLayer
+	{
+		/// <summary>
+		/// Lets corrupted-state exceptions from the native or Java call reach the finally block
+		/// instead of skipping it.
+		/// </summary>
+		[HandleProcessCorruptedStateExceptions]
+		public unsafe java.util.List GetXmlDependencyList(String xmlFilePath, String logFilePath, short depModeFlag) 
+		{
+			List lsRetVal = null;
+
+            try
+            {
+                lsRetVal = XPEJavaLayer.GetInstance().GetXmlDependencyList(xmlFilePath, logFilePath, (int)depModeFlag);
+            }
+            finally
+            {
+                // Runs even when the call throws, so a pending Java exception is always checked
+                // before control returns.
+                Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
+            }
+			return lsRetVal;
+		}
+
+        [HandleProcessCorruptedStateExceptions]
+        public unsafe java.util.Map GetXmlElementInfo(String xmlFilePath, String logFilePath, [MarshalAs(UnmanagedType.U1)] bool val) 
+		{
+			java.util.Map mapRetVal = null;
+
+            try
+            {
+                mapRetVal = XPEJavaLayer.GetInstance().GetXmlDocElementsInfo(xmlFilePath, logFilePath, val);
+            }
+            finally
+            {
+                Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
+            }
+			return mapRetVal;
+		}
+		
+		/// <summary>
+		/// Lazy singleton with no locking, so two threads calling at once can each construct an
+		/// instance.
+		/// </summary>
+		public static XPEManagedLayer GetInstance()
+		{
+			if(m_xpeManagedLayer == null)
+			{
+				m_xpeManagedLayer = new XPEManagedLayer();
+			}
+
+			return m_xpeManagedLayer;
+		}
+
+        [HandleProcessCorruptedStateExceptions]
+		public unsafe Pair GetHrefElementText(String xmlFilepath, String href)
+		{
+			Pair pairRetValue = null;
+
+            try
+            {
+                pairRetValue = XPEJavaLayer.GetInstance().GetHrefElementText(xmlFilepath, href);
+            }
+            finally
+            {
+                Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
+            }
+
+			return pairRetValue;
+		}
+
+		private XPEManagedLayer()
+		{
+			// Constructing the layer registers the handler with the Java layer, so the first
+			// GetInstance call wires up entity resolution.
+			XPEJavaLayer.GetInstance().SetFMXPEJavaHandler(XPEBridge.FMXPEJavaHandlerImpl.GetInstance());
+		}
+
+		private static XPEManagedLayer m_xpeManagedLayer = null;
+	}
+}

@@ -76,11 +76,12 @@ namespace XPEBridge
         public unsafe virtual string FMDecodeString(string path)
         {
             byte* numPtr = Module1.StringToCharStar(path);
-            // The decoded buffer returned by the native call is converted but never freed here.
-            char* chrPtr = Module1.UTF8ToUTF16(Module1.FMDecodeString(Module1.F_GetGlobalXPEJavaInstance(), numPtr));
+            byte* numPtr1 = Module1.FMDecodeString(Module1.F_GetGlobalXPEJavaInstance(), numPtr);
+            char* chrPtr = Module1.UTF8ToUTF16(numPtr1);
             string str = new string(chrPtr);
             Module1.F_Free(chrPtr);
             Module1.F_Free(numPtr);
+            Module1.F_Free(numPtr1);
             return str;
         }
 

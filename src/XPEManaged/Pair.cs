@@ -1,0 +1,4 @@
+namespace XPEManaged
+{
+	public record Pair(string First, string Second);
+}

@@ -20,7 +20,7 @@ public class XPEManagedLayerTests
     [Fact]
     public void DependencyListHasDtdAndEntityOnceThenHrefFilesWithNonZeroFlag()
     {
-        string doc = Doc("<p id='a' href='other%20one.xml#b'>&e;</p><p href='#a'>&e;</p></doc>");
+        string doc = Doc("<p id='a' href='other%20one.xml#b'>&e;</p><p href='#a'>&e;</p><p href='other%20one.xml'/></doc>");
         string[] files = { m_folder + "doc.dtd", m_folder + "e.txt", m_folder + "other one.xml" };
         Assert.Equal(files.Take(2), m_layer.GetXmlDependencyList(doc, m_folder + "log", 0).Cast<string>());
         Assert.Equal(files, m_layer.GetXmlDependencyList(doc, m_folder + "log", 1).Cast<string>());

@@ -36,7 +36,7 @@ namespace XPEManaged
 				String href = reader.GetAttribute("href");
 				if(depModeFlag != 0 && href != null && !href.StartsWith('#'))
 				{
-					AddOnce(hrefFiles, HrefFile(xmlFilePath, href));
+					hrefFiles.Add(HrefFile(xmlFilePath, href));
 				}
 			}))
 			{

@@ -34,27 +34,27 @@ namespace XPEBridge
         /// </summary>
         public unsafe virtual string ResolveEntity(string name, string publicId, string baseURI, string systemId)
         {
-            byte* numPtr = Module1.StringToCharStar(publicId);
-            byte* numPtr1 = Module1.StringToCharStar(baseURI);
-            byte* numPtr2 = Module1.StringToCharStar(systemId);
-            byte* numPtr3 = Module1.GetFMAssemblyResolver(Module1.F_GetGlobalXPEJavaInstance(), numPtr, numPtr1, numPtr2);
+            byte* publicIdPtr = Module1.StringToCharStar(publicId);
+            byte* baseURIPtr = Module1.StringToCharStar(baseURI);
+            byte* systemIdPtr = Module1.StringToCharStar(systemId);
+            byte* resolvedPtr = Module1.GetFMAssemblyResolver(Module1.F_GetGlobalXPEJavaInstance(), publicIdPtr, baseURIPtr, systemIdPtr);
             // The resolver result is UTF-8 and must be widened to UTF-16 before a managed string
             // can be built from it.
-            char* chrPtr = Module1.UTF8ToUTF16(numPtr3);
-            string str = new string(chrPtr);
+            char* resultPtr = Module1.UTF8ToUTF16(resolvedPtr);
+            string result = new string(resultPtr);
             // Every native buffer, including the resolver's result, is freed only after the
             // managed copy exists.
-            Module1.F_Free(chrPtr);
-            Module1.F_Free(numPtr);
-            Module1.F_Free(numPtr1);
-            Module1.F_Free(numPtr2);
-            Module1.F_Free(numPtr3);
-            return str;
+            Module1.F_Free(resultPtr);
+            Module1.F_Free(publicIdPtr);
+            Module1.F_Free(baseURIPtr);
+            Module1.F_Free(systemIdPtr);
+            Module1.F_Free(resolvedPtr);
+            return result;
         }
 
         public virtual string ResolveEntity(string publicId, string systemId)
         {
-            return this.ResolveEntity(null, publicId, null, systemId);
+            return ResolveEntity(null, publicId, null, systemId);
         }
 
         public virtual void StartEntity(string name)
@@ -75,14 +75,14 @@ namespace XPEBridge
 
         public unsafe virtual string FMDecodeString(string path)
         {
-            byte* numPtr = Module1.StringToCharStar(path);
-            byte* numPtr1 = Module1.FMDecodeString(Module1.F_GetGlobalXPEJavaInstance(), numPtr);
-            char* chrPtr = Module1.UTF8ToUTF16(numPtr1);
-            string str = new string(chrPtr);
-            Module1.F_Free(chrPtr);
-            Module1.F_Free(numPtr);
-            Module1.F_Free(numPtr1);
-            return str;
+            byte* pathPtr = Module1.StringToCharStar(path);
+            byte* decodedPtr = Module1.FMDecodeString(Module1.F_GetGlobalXPEJavaInstance(), pathPtr);
+            char* resultPtr = Module1.UTF8ToUTF16(decodedPtr);
+            string result = new string(resultPtr);
+            Module1.F_Free(resultPtr);
+            Module1.F_Free(pathPtr);
+            Module1.F_Free(decodedPtr);
+            return result;
         }
 
         private static FMXPEJavaHandlerImpl m_fmXPEJavaHandlerImpl = null;

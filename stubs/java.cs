@@ -17,8 +17,3 @@ namespace java.util
     {
     }
 }
-
-// Its types are System's here.
-namespace java.lang
-{
-}

@@ -1,4 +1,3 @@
-using java.lang;
 using System;
 
 namespace XPEBridge

@@ -63,12 +63,12 @@ namespace XPEManaged
 			return elements;
 		}
 
-		public Pair GetHrefElementText(String xmlFilepath, String href)
+		public Pair GetHrefElementText(String xmlFilePath, String href)
 		{
 			String[] fileAndId = href.Split('#', 2);
 			Pair element = null;
 
-			Read(fileAndId[0] == "" ? xmlFilepath : HrefFile(xmlFilepath, href), null, false, reader =>
+			Read(fileAndId[0] == "" ? xmlFilePath : HrefFile(xmlFilePath, href), null, false, reader =>
 			{
 				if(element == null && (fileAndId.Length == 1 || reader.GetAttribute("id") == fileAndId[1]))
 				{

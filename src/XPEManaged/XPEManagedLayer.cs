@@ -34,13 +34,13 @@ namespace XPEManaged
 		}
 
         [HandleProcessCorruptedStateExceptions]
-        public unsafe java.util.Map GetXmlElementInfo(String xmlFilePath, String logFilePath, [MarshalAs(UnmanagedType.U1)] bool val) 
+        public unsafe java.util.Map GetXmlElementInfo(String xmlFilePath, String logFilePath, [MarshalAs(UnmanagedType.U1)] bool validate) 
 		{
 			java.util.Map mapRetVal = null;
 
             try
             {
-                mapRetVal = XPEJavaLayer.GetInstance().GetXmlDocElementsInfo(xmlFilePath, logFilePath, val);
+                mapRetVal = XPEJavaLayer.GetInstance().GetXmlDocElementsInfo(xmlFilePath, logFilePath, validate);
             }
             finally
             {
@@ -64,13 +64,13 @@ namespace XPEManaged
 		}
 
         [HandleProcessCorruptedStateExceptions]
-		public unsafe Pair GetHrefElementText(String xmlFilepath, String href)
+		public unsafe Pair GetHrefElementText(String xmlFilePath, String href)
 		{
 			Pair pairRetValue = null;
 
             try
             {
-                pairRetValue = XPEJavaLayer.GetInstance().GetHrefElementText(xmlFilepath, href);
+                pairRetValue = XPEJavaLayer.GetInstance().GetHrefElementText(xmlFilePath, href);
             }
             finally
             {

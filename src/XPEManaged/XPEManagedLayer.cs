@@ -18,11 +18,9 @@ namespace XPEManaged
 		[HandleProcessCorruptedStateExceptions]
 		public unsafe java.util.List GetXmlDependencyList(String xmlFilePath, String logFilePath, short depModeFlag) 
 		{
-			List lsRetVal = null;
-
             try
             {
-                lsRetVal = XPEJavaLayer.GetInstance().GetXmlDependencyList(xmlFilePath, logFilePath, (int)depModeFlag);
+                return XPEJavaLayer.GetInstance().GetXmlDependencyList(xmlFilePath, logFilePath, depModeFlag);
             }
             finally
             {
@@ -30,23 +28,19 @@ namespace XPEManaged
                 // before control returns.
                 Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
             }
-			return lsRetVal;
 		}
 
         [HandleProcessCorruptedStateExceptions]
         public unsafe java.util.Map GetXmlElementInfo(String xmlFilePath, String logFilePath, [MarshalAs(UnmanagedType.U1)] bool validate) 
 		{
-			java.util.Map mapRetVal = null;
-
             try
             {
-                mapRetVal = XPEJavaLayer.GetInstance().GetXmlDocElementsInfo(xmlFilePath, logFilePath, validate);
+                return XPEJavaLayer.GetInstance().GetXmlDocElementsInfo(xmlFilePath, logFilePath, validate);
             }
             finally
             {
                 Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
             }
-			return mapRetVal;
 		}
 		
 		/// <summary>
@@ -66,18 +60,14 @@ namespace XPEManaged
         [HandleProcessCorruptedStateExceptions]
 		public unsafe Pair GetHrefElementText(String xmlFilePath, String href)
 		{
-			Pair pairRetValue = null;
-
             try
             {
-                pairRetValue = XPEJavaLayer.GetInstance().GetHrefElementText(xmlFilePath, href);
+                return XPEJavaLayer.GetInstance().GetHrefElementText(xmlFilePath, href);
             }
             finally
             {
                 Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
             }
-
-			return pairRetValue;
 		}
 
 		private XPEManagedLayer()

@@ -33,21 +33,21 @@ namespace XPEBridge
         /// </summary>
         public unsafe virtual string ResolveEntity(string name, string publicId, string baseURI, string systemId)
         {
-            byte* publicIdPtr = Module1.StringToCharStar(publicId);
-            byte* baseURIPtr = Module1.StringToCharStar(baseURI);
-            byte* systemIdPtr = Module1.StringToCharStar(systemId);
-            byte* resolvedPtr = Module1.GetFMAssemblyResolver(Module1.F_GetGlobalXPEJavaInstance(), publicIdPtr, baseURIPtr, systemIdPtr);
+            byte* publicIdPtr = NativeModule.StringToCharStar(publicId);
+            byte* baseURIPtr = NativeModule.StringToCharStar(baseURI);
+            byte* systemIdPtr = NativeModule.StringToCharStar(systemId);
+            byte* resolvedPtr = NativeModule.GetFMAssemblyResolver(NativeModule.F_GetGlobalXPEJavaInstance(), publicIdPtr, baseURIPtr, systemIdPtr);
             // The resolver result is UTF-8 and must be widened to UTF-16 before a managed string
             // can be built from it.
-            char* resultPtr = Module1.UTF8ToUTF16(resolvedPtr);
+            char* resultPtr = NativeModule.UTF8ToUTF16(resolvedPtr);
             string result = new string(resultPtr);
             // Every native buffer, including the resolver's result, is freed only after the
             // managed copy exists.
-            Module1.F_Free(resultPtr);
-            Module1.F_Free(publicIdPtr);
-            Module1.F_Free(baseURIPtr);
-            Module1.F_Free(systemIdPtr);
-            Module1.F_Free(resolvedPtr);
+            NativeModule.F_Free(resultPtr);
+            NativeModule.F_Free(publicIdPtr);
+            NativeModule.F_Free(baseURIPtr);
+            NativeModule.F_Free(systemIdPtr);
+            NativeModule.F_Free(resolvedPtr);
             return result;
         }
 
@@ -74,13 +74,13 @@ namespace XPEBridge
 
         public unsafe virtual string FMDecodeString(string path)
         {
-            byte* pathPtr = Module1.StringToCharStar(path);
-            byte* decodedPtr = Module1.FMDecodeString(Module1.F_GetGlobalXPEJavaInstance(), pathPtr);
-            char* resultPtr = Module1.UTF8ToUTF16(decodedPtr);
+            byte* pathPtr = NativeModule.StringToCharStar(path);
+            byte* decodedPtr = NativeModule.FMDecodeString(NativeModule.F_GetGlobalXPEJavaInstance(), pathPtr);
+            char* resultPtr = NativeModule.UTF8ToUTF16(decodedPtr);
             string result = new string(resultPtr);
-            Module1.F_Free(resultPtr);
-            Module1.F_Free(pathPtr);
-            Module1.F_Free(decodedPtr);
+            NativeModule.F_Free(resultPtr);
+            NativeModule.F_Free(pathPtr);
+            NativeModule.F_Free(decodedPtr);
             return result;
         }
 

@@ -26,7 +26,7 @@ namespace XPEManaged
             {
                 // Runs even when the call throws, so a pending Java exception is always checked
                 // before control returns.
-                Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
+                NativeModule.F_CheckJavaException(NativeModule.F_GetGlobalXPEJavaInstance());
             }
 		}
 
@@ -39,7 +39,7 @@ namespace XPEManaged
             }
             finally
             {
-                Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
+                NativeModule.F_CheckJavaException(NativeModule.F_GetGlobalXPEJavaInstance());
             }
 		}
 		
@@ -66,7 +66,7 @@ namespace XPEManaged
             }
             finally
             {
-                Module1.F_CheckJavaException(Module1.F_GetGlobalXPEJavaInstance());
+                NativeModule.F_CheckJavaException(NativeModule.F_GetGlobalXPEJavaInstance());
             }
 		}
 

@@ -4,7 +4,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 
-public static unsafe class Module1
+public static unsafe class NativeModule
 {
     public static byte* StringToCharStar(string str)
     {

@@ -1,4 +1,3 @@
-using java.util;
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
